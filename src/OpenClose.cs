@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class OpenClose : MonoBehaviour {
+
+    public GameObject CommunicationBar;
+
+    public void OpenOrClose()
+    {
+        CommunicationBar.SetActive(!CommunicationBar.activeSelf);
+    }
+}
