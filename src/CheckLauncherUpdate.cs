@@ -8,6 +8,7 @@ using UnityEngine.Networking;
 public class CheckLauncherUpdate : MonoBehaviour
 {
     public Trad text;
+    public string versionUrl = "https://raw.githubusercontent.com/example-user/Launcher/master/Version.txt";
 
     private void Start()
     {
@@ -20,8 +21,6 @@ public class CheckLauncherUpdate : MonoBehaviour
 
         text.wordToTrad = "checkForUpdate";
         yield return new WaitForSeconds(1f);
-
-        string versionUrl = "https://raw.githubusercontent.com/example-user/Launcher/master/Version.txt";
 
         text.wordToTrad = "establishConnection";
         yield return new WaitForSeconds(1f);
