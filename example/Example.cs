@@ -13,6 +13,7 @@ public static class Example
     public static Login login;
     public static Register register;
     public static OpenClose bar;
+    public static CheckLauncherUpdate update;
 
     static readonly Color good = new Color(0, 1, 0);
     static readonly Color bad = new Color(1, 0, 0);
@@ -36,7 +37,7 @@ public static class Example
         {
             Trad status = New<Text>("status").gameObject.AddComponent<Trad>();
             status.traductorManager = traductorManager;
-            CheckLauncherUpdate update = New<CheckLauncherUpdate>("update");
+            update = New<CheckLauncherUpdate>("update");
             update.text = status;
             update.versionUrl = "http://localhost/Version.txt";
             string[] words = { "english", "french" };
@@ -132,10 +133,6 @@ public static class Example
                 register.GoToLogin();
                 return true;
             }
-            if (country == null)
-            {
-                return false;
-            }
             register.countryDropDown.value = Math.Max(0, register.countryDropDown.options.FindIndex(option => option.text == country));
             register.countryDropDown.RefreshShownValue();
             register.VerifyInputs();
@@ -165,7 +162,6 @@ public static class Example
         return Console.ReadLine();
     }
 
-    // A field's events for an answer: value changed, then end of edit.
     static bool Type(InputField field, string text, Action verifyInputs, Action verifyEnd)
     {
         if (text == null)

@@ -25,10 +25,14 @@ public class CheckLauncherUpdate : MonoBehaviour
         text.wordToTrad = "establishConnection";
         yield return new WaitForSeconds(1f);
 
-        UnityWebRequest www = UnityWebRequest.Get(versionUrl);
+        using UnityWebRequest www = UnityWebRequest.Get(versionUrl);
         yield return www.SendWebRequest();
 
-        if (www.downloadHandler.text.Trim() == actualVersion)
+        if (www.error != null)
+        {
+            SceneManager.LoadScene("Login");
+        }
+        else if (www.downloadHandler.text.Trim() == actualVersion)
         {
             text.wordToTrad = "launcherUpToDate";
             yield return new WaitForSeconds(1f);

@@ -15,6 +15,10 @@ public class Login : MonoBehaviour
     public Color colorWhenGoodInput;
     public Color colorWhenBadInput;
 
+    const string usernameFormat = "^[-0-9a-zA-Z.+_]+$";
+    const string mailAddressFormat = "^[-0-9a-zA-Z.+_]+@[-0-9a-zA-Z.+_]+\\.[a-zA-Z]{2,4}$";
+    const string passwordFormat = "^(?=.*[a-z])(?=.*[A-Z])(?=.*\\d)(?=.*[@$!%*?&])[A-Za-z\\d@$!%*?&]{8,}$";
+
 
     public void CallLogin()
     {
@@ -26,7 +30,7 @@ public class Login : MonoBehaviour
         WWWForm form = new WWWForm();
         form.AddField("identifier", identifier.text);
         form.AddField("password", password.text);
-        UnityWebRequest www = UnityWebRequest.Post("http://localhost/sqlconnect/login.php", form);
+        using UnityWebRequest www = UnityWebRequest.Post("http://localhost/sqlconnect/login.php", form);
         yield return www.SendWebRequest();
 
         if (www.downloadHandler.text.Split(';')[0] == "0")
@@ -52,7 +56,7 @@ public class Login : MonoBehaviour
 
     bool VerifyIdentifier()
     {
-        if (identifier.text.Length < 3)
+        if ((!Regex.IsMatch(identifier.text, usernameFormat) && !Regex.IsMatch(identifier.text, mailAddressFormat)) || identifier.text.Length < 3)
         {
             return false;
         }
@@ -62,9 +66,6 @@ public class Login : MonoBehaviour
 
     public void VerifyIdentifierEnd()
     {
-        string usernameFormat = "^[-0-9a-zA-Z.+_]+$";
-        string mailAddressFormat = "^[-0-9a-zA-Z.+_]+@[-0-9a-zA-Z.+_]+\\.[a-zA-Z]{2,4}$";
-
         if ((!Regex.IsMatch(identifier.text, usernameFormat) && !Regex.IsMatch(identifier.text, mailAddressFormat)) || identifier.text.Length < 3)
         {
             var colors = identifier.colors;
@@ -82,7 +83,7 @@ public class Login : MonoBehaviour
 
     bool VerifyPassword()
     {
-        if (password.text.Length < 8)
+        if (!Regex.IsMatch(password.text, passwordFormat))
         {
             return false;
         }
@@ -92,8 +93,6 @@ public class Login : MonoBehaviour
 
     public void VerifyPasswordEnd()
     {
-        string passwordFormat = "^(?=.*[a-z])(?=.*[A-Z])(?=.*\\d)(?=.*[@$!%*?&])[A-Za-z\\d@$!%*?&]{8,}$";
-
         if (!Regex.IsMatch(password.text, passwordFormat))
         {
             var colors = password.colors;

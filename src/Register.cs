@@ -24,6 +24,10 @@ public class Register : MonoBehaviour
     public Color colorGoodCountry;
     public Color colorBadCountry;
 
+    const string usernameFormat = "^[-0-9a-zA-Z.+_]+$";
+    const string mailAddressFormat = "^[-0-9a-zA-Z.+_]+@[-0-9a-zA-Z.+_]+\\.[a-zA-Z]{2,4}$";
+    const string passwordFormat = "^(?=.*[a-z])(?=.*[A-Z])(?=.*\\d)(?=.*[@$!%*?&])[A-Za-z\\d@$!%*?&]{8,}$";
+
 
     public void CallRegister()
     {
@@ -37,7 +41,7 @@ public class Register : MonoBehaviour
         form.AddField("email", emailAddress.text);
         form.AddField("username", username.text);
         form.AddField("password", password.text);
-        UnityWebRequest www = UnityWebRequest.Post("http://localhost/sqlconnect/register.php", form);
+        using UnityWebRequest www = UnityWebRequest.Post("http://localhost/sqlconnect/register.php", form);
         yield return www.SendWebRequest();
 
         if (www.downloadHandler.text == "0")
@@ -79,7 +83,7 @@ public class Register : MonoBehaviour
 
     bool VerifyEmail()
     {
-        if (emailAddress.text.Length == 0)
+        if (!Regex.IsMatch(emailAddress.text, mailAddressFormat))
         {
             return false;
         }
@@ -89,8 +93,6 @@ public class Register : MonoBehaviour
 
     public void VerifyEmailEnd()
     {
-        string mailAddressFormat = "^[-0-9a-zA-Z.+_]+@[-0-9a-zA-Z.+_]+\\.[a-zA-Z]{2,4}$";
-
         if (!Regex.IsMatch(emailAddress.text, mailAddressFormat))
         {
             var colors = emailAddress.colors;
@@ -108,7 +110,7 @@ public class Register : MonoBehaviour
 
     bool VerifyUsername()
     {
-        if (username.text.Length < 3 || username.text.Length > 16)
+        if (!Regex.IsMatch(username.text, usernameFormat) || username.text.Length < 3 || username.text.Length > 16)
         {
             return false;
         }
@@ -118,8 +120,6 @@ public class Register : MonoBehaviour
 
     public void VerifyUsernameEnd()
     {
-        string usernameFormat = "^[-0-9a-zA-Z.+_]+$";
-
         if (!Regex.IsMatch(username.text, usernameFormat) || username.text.Length < 3 || username.text.Length > 16)
         {
             var colors = username.colors;
@@ -137,7 +137,7 @@ public class Register : MonoBehaviour
 
     bool VerifyPassword()
     {
-        if (password.text.Length < 8)
+        if (!Regex.IsMatch(password.text, passwordFormat))
         {
             return false;
         }
@@ -157,8 +157,6 @@ public class Register : MonoBehaviour
 
     public void VerifyPasswordEnd()
     {
-        string passwordFormat = "^(?=.*[a-z])(?=.*[A-Z])(?=.*\\d)(?=.*[@$!%*?&])[A-Za-z\\d@$!%*?&]{8,}$";
-
         if (!Regex.IsMatch(password.text, passwordFormat))
         {
             var colors = password.colors;
@@ -175,7 +173,6 @@ public class Register : MonoBehaviour
     }
     public void VerifyPasswordVerificationEnd()
     {
-        string passwordFormat = "^(?=.*[a-z])(?=.*[A-Z])(?=.*\\d)(?=.*[@$!%*?&])[A-Za-z\\d@$!%*?&]{8,}$";
         if (!Regex.IsMatch(passwordVerification.text, passwordFormat) || passwordVerification.text != password.text)
         {
             var colors = passwordVerification.colors;

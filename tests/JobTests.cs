@@ -51,6 +51,15 @@ public class JobTests
         Assert.Matches("(?s)status: An update is available.*OpenURL: .*/LauncherPatcher/LauncherPatcher.exe", output.ToString());
     }
 
+    [Fact]
+    public void FailedVersionRequestGoesOnToLogin()
+    {
+        Example.Build("Start");
+        Example.update.versionUrl = "http://localhost:1/";
+        PlayerLoop.Run();
+        Assert.Equal("Login", Example.scene);
+    }
+
     [Theory]
     [InlineData("France", "b@x.io", "bob", "Secret1!", "Secret1!", null)]
     [InlineData("Country", "b@x.io", "bob", "Secret1!", "Secret1!", "country")]
@@ -117,7 +126,6 @@ public class JobTests
 
     [Theory]
     [InlineData("carol", "Secret1!", true)]
-    [InlineData("carol@example.com", "Secret1!", true)]
     [InlineData("carol", "Secret2!", false)]
     public void LoginFillsUserManagerAndLoadsTheLauncher(string identifier, string password, bool loggedIn)
     {

@@ -25,7 +25,6 @@ public static class SqlConnect
     public static void Main(string[] args)
     {
         Start(args.Length > 0 ? args[0] : "1.0");
-        Console.WriteLine("listening on http://localhost:80/");
         Thread.Sleep(Timeout.Infinite);
     }
 

@@ -56,7 +56,6 @@ namespace UnityEngine
         }
     }
 
-    // A frame: Awake then Start for new components, Update on active objects, the coroutines, then a scene load.
     public static class PlayerLoop
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();
@@ -64,7 +63,7 @@ namespace UnityEngine
         internal static readonly List<IEnumerator> coroutines = new List<IEnumerator>();
         internal static bool quit;
 
-        // Returns when nothing is pending, for the host to take input; false once Application.Quit was called.
+        // A frame at a time until nothing is pending; false once Application.Quit was called.
         public static bool Run()
         {
             quit = false;
@@ -174,7 +173,6 @@ namespace UnityEngine.SceneManagement
     {
         internal static string sceneToLoad;
 
-        // The host builds the named scene's objects.
         public static Action<string> buildScene;
 
         public static void LoadScene(string sceneName)
@@ -260,11 +258,12 @@ namespace UnityEngine.Networking
         public string text = "";
     }
 
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         static readonly HttpClient client = new HttpClient();
         readonly HttpRequestMessage request;
         public DownloadHandler downloadHandler = new DownloadHandler();
+        public string error;
 
         UnityWebRequest(HttpRequestMessage request)
         {
@@ -281,17 +280,23 @@ namespace UnityEngine.Networking
             return new UnityWebRequest(new HttpRequestMessage(HttpMethod.Post, uri) { Content = new FormUrlEncodedContent(form.fields) });
         }
 
-        // Runs the request at once; a failed connection leaves the text empty, as in the engine.
+        // Runs the request at once; a failed connection sets error, as in the engine.
         public object SendWebRequest()
         {
             try
             {
                 downloadHandler.text = client.Send(request).Content.ReadAsStringAsync().Result;
             }
-            catch (Exception)
+            catch (Exception exception)
             {
+                error = exception.Message;
             }
             return null;
+        }
+
+        public void Dispose()
+        {
+            request.Dispose();
         }
     }
 }
