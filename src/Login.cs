@@ -66,7 +66,7 @@ public class Login : MonoBehaviour
 
     public void VerifyIdentifierEnd()
     {
-        if ((!Regex.IsMatch(identifier.text, usernameFormat) && !Regex.IsMatch(identifier.text, mailAddressFormat)) || identifier.text.Length < 3)
+        if (!VerifyIdentifier())
         {
             var colors = identifier.colors;
             colors.normalColor = colorWhenBadInput;
@@ -93,7 +93,7 @@ public class Login : MonoBehaviour
 
     public void VerifyPasswordEnd()
     {
-        if (!Regex.IsMatch(password.text, passwordFormat))
+        if (!VerifyPassword())
         {
             var colors = password.colors;
             colors.normalColor = colorWhenBadInput;

@@ -93,7 +93,7 @@ public class Register : MonoBehaviour
 
     public void VerifyEmailEnd()
     {
-        if (!Regex.IsMatch(emailAddress.text, mailAddressFormat))
+        if (!VerifyEmail())
         {
             var colors = emailAddress.colors;
             colors.normalColor = colorWhenBadInput;
@@ -120,7 +120,7 @@ public class Register : MonoBehaviour
 
     public void VerifyUsernameEnd()
     {
-        if (!Regex.IsMatch(username.text, usernameFormat) || username.text.Length < 3 || username.text.Length > 16)
+        if (!VerifyUsername())
         {
             var colors = username.colors;
             colors.normalColor = colorWhenBadInput;
@@ -157,7 +157,7 @@ public class Register : MonoBehaviour
 
     public void VerifyPasswordEnd()
     {
-        if (!Regex.IsMatch(password.text, passwordFormat))
+        if (!VerifyPassword())
         {
             var colors = password.colors;
             colors.normalColor = colorWhenBadInput;
