@@ -75,9 +75,9 @@ public class Login : MonoBehaviour
         }
         else
         {
-            var colors2 = identifier.colors;
-            colors2.normalColor = colorWhenGoodInput;
-            identifier.colors = colors2;
+            var colors = identifier.colors;
+            colors.normalColor = colorWhenGoodInput;
+            identifier.colors = colors;
         }
     }
 
@@ -102,9 +102,9 @@ public class Login : MonoBehaviour
         }
         else
         {
-            var colors2 = password.colors;
-            colors2.normalColor = colorWhenGoodInput;
-            password.colors = colors2;
+            var colors = password.colors;
+            colors.normalColor = colorWhenGoodInput;
+            password.colors = colors;
         }
     }
 

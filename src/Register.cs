@@ -102,9 +102,9 @@ public class Register : MonoBehaviour
         }
         else
         {
-            var colors2 = emailAddress.colors;
-            colors2.normalColor = colorWhenGoodInput;
-            emailAddress.colors = colors2;
+            var colors = emailAddress.colors;
+            colors.normalColor = colorWhenGoodInput;
+            emailAddress.colors = colors;
         }
     }
 
@@ -129,9 +129,9 @@ public class Register : MonoBehaviour
         }
         else
         {
-            var colors2 = username.colors;
-            colors2.normalColor = colorWhenGoodInput;
-            username.colors = colors2;
+            var colors = username.colors;
+            colors.normalColor = colorWhenGoodInput;
+            username.colors = colors;
         }
     }
 
@@ -166,9 +166,9 @@ public class Register : MonoBehaviour
         }
         else
         {
-            var colors2 = password.colors;
-            colors2.normalColor = colorWhenGoodInput;
-            password.colors = colors2;
+            var colors = password.colors;
+            colors.normalColor = colorWhenGoodInput;
+            password.colors = colors;
         }
     }
     public void VerifyPasswordVerificationEnd()
@@ -182,9 +182,9 @@ public class Register : MonoBehaviour
         }
         else
         {
-            var colors2 = passwordVerification.colors;
-            colors2.normalColor = colorWhenGoodInput;
-            passwordVerification.colors = colors2;
+            var colors = passwordVerification.colors;
+            colors.normalColor = colorWhenGoodInput;
+            passwordVerification.colors = colors;
         }
     }
 
