@@ -42,11 +42,11 @@ public class CheckLauncherUpdate : MonoBehaviour
         {
             text.wordToTrad = "updateAvailable";
             yield return new WaitForSeconds(1f);
-            ApllyUpdate();
+            ApplyUpdate();
         }
     }
 
-    void ApllyUpdate()
+    void ApplyUpdate()
     {
         Application.OpenURL(Application.dataPath + "/../../LauncherPatcher/LauncherPatcher.exe");
         Application.Quit();
